@@ -14,7 +14,7 @@ namespace AutoUpdater
 	public class RestApi
 	{
 
-		private const string urlString = "https://api.example/api2/handler1.ashx";
+		private static readonly string urlString = System.Configuration.ConfigurationManager.AppSettings["RestApiUrl"] ?? "https://api.example/api2/handler1.ashx";
 
 		private const int bufferSize = 4096;
 		
@@ -82,11 +82,11 @@ namespace AutoUpdater
 			JObject PObj = new JObject();
 			JObj["interface"] = "RestAPI";
 			JObj["method"] = "AddPreFactor";
-			// FromObject on a null string yields a JSON null, so null arguments are sent as null
+			// A null string is assigned as a JSON null, so null arguments are sent as null
 			// rather than omitted.
 			PObj["CustomerID"] = JToken.FromObject(CustomerID);
 			PObj["Amount"] = JToken.FromObject(Amount);
-			PObj["PreFactorDsc"] = JToken.FromObject(PreFactorDsc);
+			PObj["PreFactorDsc"] = PreFactorDsc;
 			JObj["parameters"] = PObj;
 			
 			string jString = JsonConvert.SerializeObject(JObj);
@@ -100,8 +100,8 @@ namespace AutoUpdater
 			JObject PObj = new JObject();
 			JObj["interface"] = "RestAPI";
 			JObj["method"] = "GetTicket";
-			PObj["UserID"] = JToken.FromObject(UserID);
-			PObj["UserPwd"] = JToken.FromObject(UserPwd);
+			PObj["UserID"] = UserID;
+			PObj["UserPwd"] = UserPwd;
 			JObj["parameters"] = PObj;
 			
 			string jString = JsonConvert.SerializeObject(JObj);
@@ -117,12 +117,12 @@ namespace AutoUpdater
 			JObj["method"] = "AddSingleNotify";
 			PObj["SenderID"] = JToken.FromObject(SenderID);
 			PObj["ReceiverID"] = JToken.FromObject(ReceiverID);
-			PObj["NotifyTitle"] = JToken.FromObject(NotifyTitle);
-			PObj["NotifyBody"] = JToken.FromObject(NotifyBody);
-			PObj["NotifyImageAdr"] = JToken.FromObject(NotifyImageAdr);
-			PObj["NotifyDocAdr"] = JToken.FromObject(NotifyDocAdr);
-			PObj["NotifyVoiceAdr"] = JToken.FromObject(NotifyVoiceAdr);
-			PObj["NotifyVideoAdr"] = JToken.FromObject(NotifyVideoAdr);
+			PObj["NotifyTitle"] = NotifyTitle;
+			PObj["NotifyBody"] = NotifyBody;
+			PObj["NotifyImageAdr"] = NotifyImageAdr;
+			PObj["NotifyDocAdr"] = NotifyDocAdr;
+			PObj["NotifyVoiceAdr"] = NotifyVoiceAdr;
+			PObj["NotifyVideoAdr"] = NotifyVideoAdr;
 			JObj["parameters"] = PObj;
 			
 			string jString = JsonConvert.SerializeObject(JObj);
@@ -138,7 +138,7 @@ namespace AutoUpdater
 			JObj["method"] = "SendNotifyByPlayerID";
 			// The array serializes as a JSON array, and an empty array is sent as [].
 			PObj["PlayerID"] = JToken.FromObject(PlayerID);
-			PObj["MessageText"] = JToken.FromObject(MessageText);
+			PObj["MessageText"] = MessageText;
 			JObj["parameters"] = PObj;
 			
 			string jString = JsonConvert.SerializeObject(JObj);
@@ -153,7 +153,7 @@ namespace AutoUpdater
 			JObj["interface"] = "RestAPI";
 			JObj["method"] = "UpdateNotifyRefID";
 			PObj["PackageID"] = JToken.FromObject(PackageID);
-			PObj["RefID"] = JToken.FromObject(RefID);
+			PObj["RefID"] = RefID;
 			JObj["parameters"] = PObj;
 			
 			string jString = JsonConvert.SerializeObject(JObj);
@@ -183,7 +183,7 @@ namespace AutoUpdater
 			JObj["interface"] = "RestAPI";
 			JObj["method"] = "UpdatePrefactorCode4UpgradeSenar";
 			PObj["UpgradID"] = JToken.FromObject(UpgradID);
-			PObj["PreFactorCode"] = JToken.FromObject(PreFactorCode);
+			PObj["PreFactorCode"] = PreFactorCode;
 			JObj["parameters"] = PObj;
 			
 			string jString = JsonConvert.SerializeObject(JObj);
@@ -197,9 +197,9 @@ namespace AutoUpdater
 			JObject PObj = new JObject();
 			JObj["interface"] = "RestAPI";
 			JObj["method"] = "CheckLicenseKey_Saav";
-			PObj["AppID"] = JToken.FromObject(AppID);
-			PObj["AppName"] = JToken.FromObject(AppName);
-			PObj["KeyID"] = JToken.FromObject(KeyID);
+			PObj["AppID"] = AppID;
+			PObj["AppName"] = AppName;
+			PObj["KeyID"] = KeyID;
 			JObj["parameters"] = PObj;
 			
 			string jString = JsonConvert.SerializeObject(JObj);
@@ -214,8 +214,8 @@ namespace AutoUpdater
 			JObj["interface"] = "RestAPI";
 			JObj["method"] = "AddMsg2Srv_Saav";
 			// Json_Str is sent as a JSON string value and is not embedded as nested JSON.
-			PObj["Json_Str"] = JToken.FromObject(Json_Str);
-			PObj["SessionID"] = JToken.FromObject(SessionID);
+			PObj["Json_Str"] = Json_Str;
+			PObj["SessionID"] = SessionID;
 			JObj["parameters"] = PObj;
 			
 			string jString = JsonConvert.SerializeObject(JObj);
