@@ -40,8 +40,7 @@ namespace ApiServer
 				try
 				{
 					JObject envelope = JObject.Parse(new StreamReader(context.Request.InputStream).ReadToEnd());
-					lock (this)
-						reply = Dispatch((string)envelope["method"], (JObject)envelope["parameters"]);
+					reply = Dispatch((string)envelope["method"], (JObject)envelope["parameters"]);
 				}
 				catch (Exception e)
 				{
