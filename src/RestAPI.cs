@@ -36,11 +36,17 @@ namespace AutoUpdater
 			// With no encoding given, StreamWriter writes UTF-8 without a byte order mark,
 			// matching the UTF-8 decoding of the reply below.
 			StreamWriter writer = new StreamWriter(strmRequest);
-			writer.Write(contents);
-			writer.Flush();
-			// The request stream must be closed before GetResponse, or the body is not treated as
-			// complete.
-			strmRequest.Close();
+			try
+			{
+				writer.Write(contents);
+				writer.Flush();
+			}
+			finally
+			{
+				// The request stream must be closed before GetResponse, or the body is not treated
+				// as complete; closing it in finally also releases it when the write throws.
+				strmRequest.Close();
+			}
 		   
 			// Read back the output from the request
 			Stream strmResponse = request.GetResponse().GetResponseStream();
