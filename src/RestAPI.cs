@@ -54,9 +54,7 @@ namespace AutoUpdater
 			MemoryStream ms = new MemoryStream();
 			try
 			{
-				// This literal duplicates bufferSize, so changing the constant alone does not
-				// resize the buffer.
-				byte[] buffer = new byte[4096]; 
+				byte[] buffer = new byte[bufferSize]; 
 				int read = strmResponse.Read(buffer, 0, buffer.Length);
 				// Read returns 0 only at end of stream, and a positive count may be smaller than
 				// the buffer, so only read bytes are copied.
