@@ -43,8 +43,8 @@ namespace AutoUpdater
 			}
 			finally
 			{
-				// The request stream must be closed before GetResponse, or the body is not treated
-				// as complete; closing it in finally also releases it when the write throws.
+				// The request stream must be closed before GetResponse, or the body is not treated as
+				// complete.
 				strmRequest.Close();
 			}
 		   
